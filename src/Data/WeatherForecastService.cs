@@ -1,0 +1,6 @@
+namespace AsyncGrid.Data
+{
+    public class WeatherForecastService
+    {
+    }
+}
