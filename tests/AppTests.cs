@@ -45,7 +45,7 @@ public class AppTests : IClassFixture<RunningApp>
         var html = await app.Client.GetStringAsync("/");
         var rows = html.Split("<tr>").Skip(1).ToArray();
         var headers = rows[0].Split("</th>").SkipLast(1).Select(th => th.Substring(th.LastIndexOf('>') + 1));
-        Assert.Equal(new[] { "AttachmentGroup", "MessageId", "Author", "FromAddress", "ToAddress", "Subject", "FromAddress",
+        Assert.Equal(new[] { "AttachmentGroup", "MessageId", "Author", "FromAddress", "ToAddress", "Subject", "BccAddress",
             " Order Date", "AttachmentGroup", "CcAddress", "ReplyToAddress" }, headers);
         Assert.Equal(25, rows.Length - 1);
         for (var i = 0; i < 25; i++)
